@@ -28,6 +28,8 @@ namespace GameTypes {
 		public Sprite preview;
 		public UnityEvent use;
 
+        public Item() {}
+
         public Item(Item copy) {
             name = copy.name;
             description = copy.description;
@@ -48,6 +50,41 @@ namespace GameTypes {
         public int size = 5; //Has to be odd numbered
         public int roomCount = 12; //Includes boss level
         public int shopCount = 2;
+    }
+
+    [Serializable]
+    public class IntVector2 {
+        public int x, y;
+
+        public IntVector2(int x_, int y_) {
+            x = x_;
+            y = y_;
+        }
+    }
+
+    /// <summary>
+    /// Represents a room of the map
+    /// </summary>
+    public class Room {
+        public int x, y;
+        public int enemyCount, currentEnemyCount;
+        public bool isShop, isEnd;
+        public int[] shopItems = new int[3]; //Indices into ShopManager.items
+        public Item[] itemInfo;              //Null until the shop is first loaded
+
+        public Room(int x_, int y_) {
+            x = x_;
+            y = y_;
+        }
+
+        /// <summary>
+        /// Makes the room a shop or not; a shop draws its items from Utils.items
+        /// </summary>
+        public void SetShop(bool shop, System.Random random) {
+            isShop = shop;
+            if (!shop) return;
+            for (int i = 0; i < shopItems.Length; i++) shopItems[i] = Utils.items[random.Next(Utils.items.Length)];
+        }
     }
 
     /// <summary>
