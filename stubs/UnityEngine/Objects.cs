@@ -91,7 +91,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation.eulerAngles = value; }
         public Vector3 up => new Vector3(-MathF.Sin(rotation.z * Mathf.Deg2Rad), MathF.Cos(rotation.z * Mathf.Deg2Rad), 0);
         public Vector3 forward => new Vector3(0, 0, 1);
-        public int childCount => children.Count;
 
         public void Rotate(float x, float y, float z) => rotation.z += z;
         public Transform GetChild(int index) => children[index];
