@@ -144,7 +144,7 @@ public class JobTests : SceneTest
     public void FlyingOverACreditCollectsIt()
     {
         Engine.Run(1);
-        Object.Instantiate(gm.enemiesByLevel[0][0].GetComponent<Enemy>().credit, Vector2.zero, Quaternion.identity);
+        Object.Instantiate(AnEnemy.credit, Vector2.zero, Quaternion.identity);
         Engine.Run(2);
         Assert.InRange(pc.credits, 1, 4);
         Assert.Equal(" CREDITS: " + pc.credits, gm.credits.text);
@@ -155,7 +155,7 @@ public class JobTests : SceneTest
     public void EnemyShotsTakeHullAndTheLastOneEndsTheGame()
     {
         Engine.Run(1);
-        GameObject enemyShot = gm.enemiesByLevel[0][0].GetComponent<Enemy>().projectile;
+        GameObject enemyShot = AnEnemy.projectile;
         Object.Instantiate(enemyShot, Vector2.zero, Quaternion.identity);
         Engine.Run(1);
         Assert.Equal(" HULL: 6", gm.playerHealth.text);
@@ -220,7 +220,7 @@ public class JobTests : SceneTest
         Engine.Run(2);
         Find();
         pc.health = 1;
-        Object.Instantiate(gm.enemiesByLevel[0][0].GetComponent<Enemy>().projectile, Vector2.zero, Quaternion.identity);
+        Object.Instantiate(AnEnemy.projectile, Vector2.zero, Quaternion.identity);
         Engine.Run(2);
         gm.Restart();
         Engine.Run(2);

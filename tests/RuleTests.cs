@@ -35,7 +35,7 @@ public class RuleTests : SceneTest
     public void ObjectsWithAnExemptTagDoNotWrap()
     {
         KnownMap();
-        GameObject credit = Object.Instantiate(gm.enemiesByLevel[0][0].GetComponent<Enemy>().credit, new Vector3(0, 4.9f, 0), Quaternion.identity);
+        GameObject credit = Object.Instantiate(AnEnemy.credit, new Vector3(0, 4.9f, 0), Quaternion.identity);
         GameObject shot = Object.Instantiate(pc.projectile, new Vector3(3, 4.9f, 0), Quaternion.identity);
         Engine.Run(1);
         credit.transform.position = new Vector3(0, 6, 0);

@@ -34,6 +34,9 @@ public abstract class SceneTest
         shop = One<ShopManager>();
     }
 
+    // The scene's enemy prefabs hold the credit and enemy shot prefabs.
+    protected Enemy AnEnemy => gm.enemiesByLevel[0][0].GetComponent<Enemy>();
+
     protected static T One<T>() => Object.FindObjectsOfType<T>().FirstOrDefault();
     protected static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == name);
 
