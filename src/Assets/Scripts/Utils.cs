@@ -201,8 +201,8 @@ namespace GameTypes {
             Map m = new Map(mapSize);
             System.Random random = new System.Random(); //many random :D
             bool endRoomAssigned = false;
-            int shopXY = -1;	//NOT random pun intended
-            int shopYY = -1;
+            int shopX = -1;	//NOT random pun intended
+            int shopY = -1;
             roomCount--;        //Reserve one room for boss
 
             //Place first room
@@ -217,18 +217,18 @@ namespace GameTypes {
                 }
                 if (random.Next(shopThreshold) == 0 && shopCount != 0) {
                     //Is it for shop?
-                    List<Room> checkShopBounding = m.GetNeighbors(x, y);
-                    bool nonIsShopNeighborhood = true;
-                    for (int i = 0; i < checkShopBounding.Count; i++) {
-                        if (checkShopBounding[i].isShop) {
-                            nonIsShopNeighborhood = false;
+                    List<Room> neighbors = m.GetNeighbors(x, y);
+                    bool noShopNeighbors = true;
+                    for (int i = 0; i < neighbors.Count; i++) {
+                        if (neighbors[i].isShop) {
+                            noShopNeighbors = false;
                             break;
                         }
                     }
-                    if (shopXY == -1 || m.Distance(x, y, shopXY, shopYY) > mapSize / 2) {
-                        room.SetShop(nonIsShopNeighborhood, random);
-                        shopXY = x;
-                        shopYY = y;
+                    if (shopX == -1 || m.Distance(x, y, shopX, shopY) > mapSize / 2) {
+                        room.SetShop(noShopNeighbors, random);
+                        shopX = x;
+                        shopY = y;
                         shopCount--;
                     }
                 }
