@@ -168,7 +168,7 @@ public class PlayerController : MonoBehaviour {
 
     public void DestroyRespawn()
     {
-        GameObject respawnInstance = Instantiate(gameObject, respawn, Quaternion.identity);
+        Instantiate(gameObject, respawn, Quaternion.identity);
         Destroy(gameObject);
     }
     private void Awake()
