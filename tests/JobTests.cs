@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// One test for each job in ../shared/jobs.md.
+// One test for each job the game does.
 public class JobTests : SceneTest
 {
     [Fact]
